@@ -52,6 +52,10 @@ namespace AppServer
         static string Texto(object valor)
         {
             object[] arreglo = valor as object[];
+            if (valor == null)
+            {
+                return "null";
+            }
             return arreglo == null ? Convert.ToString(valor) : "{" + string.Join(", ", arreglo.Select(Texto)) + "}";
         }
 
