@@ -51,11 +51,11 @@ namespace AppServer
 
         static string Texto(object valor)
         {
-            object[] arreglo = valor as object[];
             if (valor == null)
             {
                 return "null";
             }
+            object[] arreglo = valor as object[];
             return arreglo == null ? Convert.ToString(valor) : "{" + string.Join(", ", arreglo.Select(Texto)) + "}";
         }
 
