@@ -46,9 +46,6 @@ namespace KNmSsghoBD.Tests
             parametros = 9;
             Assert.Equal("sel|9", servidor.AS_GetRecords("Nomina", 1, out registros, 0, "sel", ref parametros, ref owner));
             Assert.Equal("", parametros);
-            parametros = new object[] { 1, "x" };
-            Assert.Equal("sel|1|x", servidor.AS_GetRecords("Nomina", 1, out registros, 0, "sel", ref parametros, ref owner));
-            Assert.Equal("", parametros);
         }
 
         [Fact]

@@ -110,6 +110,7 @@ namespace KNmSsghoBD.Tests
             object parametros = new object[] { 1, "x" };
             Assert.Equal("sel|1|x", servidor.AS_GetRecords("Nomina", 5, out registros, 0, "sel", ref parametros, ref owner));
             Assert.Equal(5, registros);
+            Assert.Equal("", parametros);
             Assert.Equal("dueño", owner);
         }
 
