@@ -570,12 +570,16 @@ namespace KNmSsghoBD
 
         /// <summary>
         /// The values are kept so that InicializaServer can rebuild the same endpoint. Each call
-        /// replaces the channel in com with a new one.
+        /// replaces the channel in com with a new one, and aborts the one it replaces.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new ServiceWrapper<ServiceReference.IKNmSsghoWCF>(valueA, valueB).Channel;
         }
 

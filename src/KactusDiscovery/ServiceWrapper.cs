@@ -4,7 +4,8 @@ namespace KactusDiscovery
 {
     /// <summary>
     /// Opens a session channel of contract T to the application server at host valueA, TCP port
-    /// valueB. Each construction makes a new channel.
+    /// valueB. Each construction makes a new channel, and its factory is aborted when the channel
+    /// is closed or aborted.
     /// </summary>
     public class ServiceWrapper<T>
     {
@@ -13,6 +14,7 @@ namespace KactusDiscovery
             ChannelFactory<T> fabrica = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
                 new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
             Channel = fabrica.CreateChannel();
+            ((ICommunicationObject)Channel).Closed += delegate { fabrica.Abort(); };
         }
 
         public T Channel { get; private set; }

@@ -1,5 +1,7 @@
 using System;
+using System.Reflection;
 using System.Runtime.InteropServices;
+using System.ServiceModel;
 using Xunit;
 
 namespace KNmSsghoBD.Tests
@@ -9,11 +11,13 @@ namespace KNmSsghoBD.Tests
     /// </summary>
     public class TrabajosTests : ConSalida, IClassFixture<Servidor>, IDisposable
     {
+        readonly Servidor anfitrion;
         readonly KNmSsgho servidor;
         object owner = "dueño";
 
         public TrabajosTests(Servidor anfitrion)
         {
+            this.anfitrion = anfitrion;
             servidor = anfitrion.Conectar();
         }
 
@@ -32,6 +36,12 @@ namespace KNmSsghoBD.Tests
             Assert.Equal("", error);
             Assert.Equal("luis", ((object[])datos)[0]);
             Assert.NotEmpty((string)((object[])datos)[1]);
+
+            // A repeated Set_Appserver releases the channel that it replaces.
+            FieldInfo campo = typeof(KNmSsgho).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance);
+            IClientChannel anterior = (IClientChannel)campo.GetValue(servidor);
+            servidor.Set_Appserver("localhost", anfitrion.Puerto.ToString());
+            Assert.Equal(CommunicationState.Closed, anterior.State);
         }
 
         [Fact]
