@@ -14,7 +14,7 @@ namespace KNmSsghoBD
     [ComVisible(true)]
     public interface IKNmSsgho
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
         Int32 ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         Int32 Generic(Object pDataIN, out Object pDataOUT);
         System.DateTime BuscarFechaServidor();
@@ -46,8 +46,8 @@ namespace KNmSsghoBD
         object g_data_out;
         string g_Txterror;
 
-        string g_valueA;
-        string g_valueB;
+        string g_servidor;
+        string g_puerto;
 
         #region Métodos IAppServer
 
@@ -560,7 +560,7 @@ namespace KNmSsghoBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -572,15 +572,15 @@ namespace KNmSsghoBD
         /// The values are kept so that InicializaServer can rebuild the same endpoint. Each call
         /// replaces the channel in com with a new one, and aborts the one it replaces.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_servidor = pStServidor;
+            g_puerto = pStPuerto;
             if (com != null)
             {
                 ((IClientChannel)com).Abort();
             }
-            com = new ServiceWrapper<ServiceReference.IKNmSsghoWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<ServiceReference.IKNmSsghoWCF>(pStServidor, pStPuerto).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
