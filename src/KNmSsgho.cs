@@ -72,15 +72,13 @@ namespace KNmSsghoBD
                 // by the sibling catches, so a second failure reaches the COM caller as the raw
                 // WCF exception, not a COMException.
                 InicializaServer();
-                object g = (com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData));
-                return g ?? DBNull.Value;
+                return com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData) ?? DBNull.Value;
 
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object f = (com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData));
-                return f ?? DBNull.Value;
+                return com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData) ?? DBNull.Value;
             }              
             catch (Exception e)
             {
@@ -104,20 +102,19 @@ namespace KNmSsghoBD
 
             object[] param;
 
-            if (Params is object[] && (Params is System.DBNull == false))
+            if (Params is object[])
             {
                 param = (object[])Params;
             }
             else
             {
                 param = new object[1];
-                param[0] = (object)Params;
+                param[0] = Params;
             }
 
             try
             {
-                object obj;
-                obj = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref param, ref OwnerData);
+                object obj = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref param, ref OwnerData);
                 // The caller's ref Params is always cleared to "" after a successful call. Any
                 // parameters the service returns through param are not passed back.
                 Params = "";
@@ -130,18 +127,16 @@ namespace KNmSsghoBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object g;
-                g = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref param, ref OwnerData);
+                object obj = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref param, ref OwnerData);
                 Params = "";
-                return g;
+                return obj;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object f;
-                f = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref param, ref OwnerData);
+                object obj = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref param, ref OwnerData);
                 Params = "";
-                return f;
+                return obj;
             }
             catch (Exception e)
             {
