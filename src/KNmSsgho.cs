@@ -496,10 +496,8 @@ namespace KNmSsghoBD
         {
             try
             {
-                object[] PDataIN; 
+                object[] PDataIN = (object[])pDataIN;
                 object[] PDataOUT;
-
-                PDataIN = (object[])pDataIN;
 
                 int res = com.EjecutarSQL(PDataIN, out PDataOUT, out pStError);
                 pDataOUT = PDataOUT;
@@ -517,12 +515,11 @@ namespace KNmSsghoBD
                 // that reached the server before the connection dropped may run twice.
                 InicializaServer();
 
-                object[] PDataIN2;
-                object[] PDataOUT2;
-                PDataIN2 = (object[])pDataIN;
+                object[] PDataIN = (object[])pDataIN;
+                object[] PDataOUT;
 
-                int res = com.EjecutarSQL(PDataIN2, out PDataOUT2, out pStError);
-                pDataOUT = PDataOUT2;
+                int res = com.EjecutarSQL(PDataIN, out PDataOUT, out pStError);
+                pDataOUT = PDataOUT;
 
                 return res;
             }
@@ -530,12 +527,11 @@ namespace KNmSsghoBD
             {
                 InicializaServer();
 
-                object[] PDataIN2;
-                object[] PDataOUT2;
-                PDataIN2 = (object[])pDataIN;
+                object[] PDataIN = (object[])pDataIN;
+                object[] PDataOUT;
 
-                int res = com.EjecutarSQL(PDataIN2, out PDataOUT2, out pStError);
-                pDataOUT = PDataOUT2;
+                int res = com.EjecutarSQL(PDataIN, out PDataOUT, out pStError);
+                pDataOUT = PDataOUT;
 
                 return res;
             }
